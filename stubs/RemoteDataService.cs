@@ -55,5 +55,61 @@ namespace C1.Data
             result.AcceptChanges();
             return result;
         }
+
+        /// <summary>
+        /// Saves the changed rows in one transaction, each with the commands that its table
+        /// logic's BeforeUpdateRow handler sets; a cancelled row's changes are rejected. Returns
+        /// the changes with the values that the database gave.
+        /// </summary>
+        [WebMethod]
+        public DataSet Update(string dataSetDef, DataSet changes)
+        {
+            foreach (Connection connection in Connections)
+            {
+                connection.DbConnection.Open();
+                connection.DbTransaction = connection.DbConnection.BeginTransaction();
+            }
+            try
+            {
+                foreach (DataTable table in changes.Tables)
+                {
+                    C1TableLogic logic = schemaDef.Logics.OfType<C1TableLogic>().FirstOrDefault(l => l.Table == table.TableName);
+                    foreach (DataRow row in table.Rows.Cast<DataRow>().Where(row => row.RowState != DataRowState.Unchanged).ToList())
+                        UpdateRow(logic, row);
+                }
+                foreach (Connection connection in Connections) connection.DbTransaction.Commit();
+            }
+            catch
+            {
+                foreach (Connection connection in Connections) connection.DbTransaction.Rollback();
+                throw;
+            }
+            finally
+            {
+                foreach (Connection connection in Connections)
+                {
+                    connection.DbTransaction = null;
+                    connection.DbConnection.Close();
+                }
+            }
+            return changes;
+        }
+
+        static void UpdateRow(C1TableLogic logic, DataRow row)
+        {
+            var e = new RowUpdateEventArgs(new C1DataRow(row));
+            logic?.OnBeforeUpdateRow(e);
+            if (e.Status == RowEventStatusEnum.Canceled)
+            {
+                row.RejectChanges();
+                return;
+            }
+            OleDbCommand command = row.RowState == DataRowState.Added ? e.InsertCommand : row.RowState == DataRowState.Modified ? e.UpdateCommand : e.DeleteCommand;
+            command?.ExecuteNonQuery();
+            if (e.SelectCommand == null) return;
+            using (OleDbDataReader reader = e.SelectCommand.ExecuteReader())
+                if (reader.Read())
+                    for (int i = 0; i < reader.FieldCount; i++) row[reader.GetName(i)] = reader[i];
+        }
     }
 }

@@ -23,6 +23,11 @@ public class RemoteServiceTests
             .Select(row => string.Join("|", row.ItemArray.Select(value => Convert.ToString(value, CultureInfo.InvariantCulture)))).ToArray();
     }
 
+    string[] Suppliers()
+    {
+        return Rows(service.Fill("DataSet5", null));
+    }
+
     [Fact]
     public void FillDataSet1GivesDistinctCustomerCitiesSorted()
     {
@@ -61,14 +66,56 @@ public class RemoteServiceTests
     public void FillDataSet5GivesSuppliersByName()
     {
         Assert.Equal(new[] { "Alpine Foods|Anna Berg|Berlin|Germany|030-5550101|1", "Baltic Fish|Bo Lind|Stockholm|Sweden|08-5550102|2",
-            "Corner Mill|Carl Moss|Lyon|France|04-5550103|3", "Delta Spices|Dina Roy|Madrid|Spain|91-5550104|4" }, Rows(service.Fill("DataSet5", null)));
+            "Corner Mill|Carl Moss|Lyon|France|04-5550103|3", "Delta Spices|Dina Roy|Madrid|Spain|91-5550104|4" }, Suppliers());
     }
 
     [Fact]
-    public void ServesFillAsAWebMethod()
+    public void UpdateInsertsAnAddedSupplierAndReadsBackItsNewId()
+    {
+        DataSet data = service.Fill("DataSet5", null);
+        data.Tables[0].Rows.Add("Echo Farms", null, "Oslo", "Norway", "22-5550105");
+        DataSet result = service.Update("DataSet5", data.GetChanges());
+        Assert.Equal(5, result.Tables[0].Rows[0]["SupplierID"]);
+        Assert.Contains("Echo Farms||Oslo|Norway|22-5550105|5", Suppliers());
+    }
+
+    [Fact]
+    public void UpdateSavesAChangedSupplier()
+    {
+        DataSet data = service.Fill("DataSet5", null);
+        data.Tables[0].Rows[1]["City"] = "Gothenburg";
+        service.Update("DataSet5", data.GetChanges());
+        Assert.Contains("Baltic Fish|Bo Lind|Gothenburg|Sweden|08-5550102|2", Suppliers());
+    }
+
+    [Fact]
+    public void UpdateDeletesSuppliersUnlessTheirProductsHaveOrderLines()
+    {
+        DataSet data = service.Fill("DataSet5", null);
+        foreach (int index in new[] { 0, 2, 3 }) data.Tables[0].Rows[index].Delete();
+        DataSet result = service.Update("DataSet5", data.GetChanges());
+        // Alpine Foods is cancelled and comes back; Corner Mill's product is deleted first, as
+        // the database's foreign key demands; Delta Spices has no products.
+        Assert.Equal(DataRowState.Unchanged, result.Tables[0].Rows[0].RowState);
+        Assert.Equal(new[] { "Alpine Foods|Anna Berg|Berlin|Germany|030-5550101|1", "Baltic Fish|Bo Lind|Stockholm|Sweden|08-5550102|2" }, Suppliers());
+        Assert.Equal(2, Rows(service.Fill("DataSet3", null)).Count(row => row.StartsWith("Alpine Foods|")));
+    }
+
+    [Fact]
+    public void UpdateRollsBackEveryRowWhenOneFails()
+    {
+        DataSet data = service.Fill("DataSet5", null);
+        data.Tables[0].Rows[2].Delete();
+        data.Tables[0].Rows.Add(null, "No Name");
+        Assert.ThrowsAny<Exception>(() => service.Update("DataSet5", data.GetChanges()));
+        Assert.Equal(4, Suppliers().Length);
+    }
+
+    [Fact]
+    public void ServesFillAndUpdateAsWebMethods()
     {
         var reflector = new ServiceDescriptionReflector();
         reflector.Reflect(typeof(RemoteService), "http://localhost/RemoteService.asmx");
-        Assert.Equal(new[] { "Fill" }, reflector.ServiceDescriptions[0].PortTypes[0].Operations.Cast<Operation>().Select(operation => operation.Name));
+        Assert.Equal(new[] { "Fill", "Update" }, reflector.ServiceDescriptions[0].PortTypes[0].Operations.Cast<Operation>().Select(operation => operation.Name));
     }
 }
