@@ -111,7 +111,6 @@ namespace C1.Data
 
     public enum DataRowStateEnum
     {
-        Unchanged = DataRowState.Unchanged,
         Added = DataRowState.Added,
         Deleted = DataRowState.Deleted,
         Modified = DataRowState.Modified
@@ -119,8 +118,7 @@ namespace C1.Data
 
     public enum DataRowVersionEnum
     {
-        Original = DataRowVersion.Original,
-        Current = DataRowVersion.Current
+        Original = DataRowVersion.Original
     }
 
     public class C1DataRow
