@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Data.OleDb;
 using System.Linq;
+using System.Reflection;
 using System.Web.Services;
 using C1.Data.SchemaObjects;
 
@@ -17,8 +18,9 @@ namespace C1.Data
 
         public RemoteDataService()
         {
-            Type library = GetType().Assembly.GetTypes().First(type => typeof(Component).IsAssignableFrom(type) && type.GetFields().Any(field => field.FieldType == typeof(C1SchemaDef)));
-            schemaDef = (C1SchemaDef)library.GetFields().First(field => field.FieldType == typeof(C1SchemaDef)).GetValue(Activator.CreateInstance(library));
+            FieldInfo field = GetType().Assembly.GetTypes().Where(type => typeof(Component).IsAssignableFrom(type))
+                .SelectMany(type => type.GetFields()).First(f => f.FieldType == typeof(C1SchemaDef));
+            schemaDef = (C1SchemaDef)field.GetValue(Activator.CreateInstance(field.DeclaringType));
         }
 
         Connection[] Connections => schemaDef.Schema.Connections.Values.ToArray();
