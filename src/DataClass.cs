@@ -330,11 +330,11 @@ namespace DataLibrary
                         cmdUpdate.Parameters.Add("Country_NewValue", e.Row["Country"]);
                         cmdUpdate.Parameters.Add("Phone_NewValue", e.Row["Phone"]);
                         // The original key finds the stored row even if SupplierID changed in
-                        // memory.
+                        // memory; the UPDATE leaves SupplierID as it is, so the reselect uses it too.
                         cmdUpdate.Parameters.Add("SupplierID_OriginalValue", e.Row["SupplierID", C1.Data.DataRowVersionEnum.Original]);
                         OleDbCommand cmdSelect = new OleDbCommand("SELECT CompanyName, ContactName, City, Country, Phone, SupplierID FROM Suppliers WHERE SupplierID=?", conn);
                         e.SelectCommand = cmdSelect;
-                        cmdSelect.Parameters.Add("SupplierID_NewValue", e.Row["SupplierID"]);
+                        cmdSelect.Parameters.Add("SupplierID_OriginalValue", e.Row["SupplierID", C1.Data.DataRowVersionEnum.Original]);
                         break;
                     }
             }

@@ -84,7 +84,10 @@ public class RemoteServiceTests
     {
         DataSet data = service.Fill("DataSet5", null);
         data.Tables[0].Rows[1]["City"] = "Gothenburg";
-        service.Update("DataSet5", data.GetChanges());
+        data.Tables[0].Rows[1]["SupplierID"] = 3;
+        DataSet result = service.Update("DataSet5", data.GetChanges());
+        // SupplierID is not saved: the reselect by the original key gives back the stored row.
+        Assert.Equal("Baltic Fish|Bo Lind|Gothenburg|Sweden|08-5550102|2", Rows(result)[0]);
         Assert.Contains("Baltic Fish|Bo Lind|Gothenburg|Sweden|08-5550102|2", Suppliers());
     }
 
