@@ -208,8 +208,8 @@ namespace DataLibrary
                 // OLE DB binds parameters by position, not name, so both placeholders need the
                 // same country, added in this order. A null condition text is bound as an empty
                 // string, never as null.
-                cmd.Parameters.AddWithValue("SupplierCountry", (object)e.Filter[0].ConditionText ?? string.Empty);
-                cmd.Parameters.AddWithValue("CustomerCountry", (object)e.Filter[0].ConditionText ?? string.Empty);
+                cmd.Parameters.AddWithValue("SupplierCountry", e.Filter[0].ConditionText ?? string.Empty);
+                cmd.Parameters.AddWithValue("CustomerCountry", e.Filter[0].ConditionText ?? string.Empty);
                 e.Command = cmd;
                 e.Status = C1.Data.DataSetEventStatusEnum.Overridden;
                 return;
@@ -302,7 +302,7 @@ namespace DataLibrary
                         string strSelect = "SELECT CompanyName, ContactName, City, Country, Phone, SupplierID FROM Suppliers WHERE CompanyName=?";
                         // The new key is unknown, so the reselect matches the inserted values.
                         // Null columns are left out because "= NULL" never matches.
-                        DataObjects.SQLSuppliersRow rowNew = (DataObjects.SQLSuppliersRow)DataObjects.SQLSuppliersRow.Obj(e.Row);
+                        DataObjects.SQLSuppliersRow rowNew = DataObjects.SQLSuppliersRow.Obj(e.Row);
                         if (!rowNew.IsContactNameNull()) strSelect += " AND ContactName=?";
                         if (!rowNew.IsCityNull()) strSelect += " AND City=?";
                         if (!rowNew.IsCountryNull()) strSelect += " AND Country=?";
